@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using BepInEx;
 using HarmonyLib;
 using UnityEngine;
@@ -8,19 +9,25 @@ namespace CalreNex
 {
     /// <summary>
     /// Harmony's PatchAll picks up this class only because the class itself carries HarmonyPatch.
-    /// The target methods are named on the method below.
+    /// The target methods are named by TargetMethods below.
     /// </summary>
     [HarmonyPatch]
     public static class UniversalLocalizationPatch
     {
+        // Harmony attaches the postfix below to each method returned here. Stacked HarmonyPatch
+        // attributes on one method would merge into a single target.
+        static IEnumerable<MethodBase> TargetMethods()
+        {
+            yield return AccessTools.Method(typeof(ObjectDB), "Awake");
+            yield return AccessTools.Method(typeof(ObjectDB), "CopyOtherDB");
+        }
+
         /// <summary>
         /// The postfix is attached to both ObjectDB methods, so it can run more than once in a
         /// session. It runs after the original method body has returned. Every step below only
         /// assigns fixed values, so a second run writes the same text again and leaves the result
         /// as it was.
         /// </summary>
-        [HarmonyPatch(typeof(ObjectDB), "Awake")]
-        [HarmonyPatch(typeof(ObjectDB), "CopyOtherDB")]
         [HarmonyPostfix]
         public static void RunLocalization()
         {

@@ -39,7 +39,7 @@ namespace CalreNex
             // Maps item prefab names to translated name, description, set name and set tooltip
             var RussianDict = new Dictionary<string, (string name, string desc, string setName, string setDesc)>(StringComparer.OrdinalIgnoreCase)
             {
-                { "neckhelm", ("Корона короля никсов", "Корона из драгоценных камней и клыков кабана, провозглашающая вас Королём могучих никсов!", " Король никсов", "Воистину! Вы рассекаете волны, а яд не берёт вашу плоть, как и ваших подданных") },
+                { "neckhelm", ("Корона короля никсов", "Корона из драгоценных камней и клыков кабана, провозглашающая вас Королём могучих никсов!", " Король никсов", "Воистину! Вы рассекаете волны, а яд не берёт вашу плоть, как и ваших подданных.") },
                 { "neckchest", ("Доспех короля никсов", "Более тяжёлый и уж точно более цветочный, чем стандартная кожаная броня.", " Король никсов", "Воистину! Вы рассекаете волны, а яд не берёт вашу плоть, как и ваших подданных.") },
                 { "necklegs", ("Юбка из хвостов никсов", "Кто бы мог подумать, что хвосты Никсов в таком количестве дают вполне надёжную, хоть и склизкую, защиту...", " Король никсов", "Воистину! Вы рассекаете волны, а яд не берёт вашу плоть, как и ваших подданных.") },
                 { "chiefhelmboar", ("Кабаний шлем вождя", "Наголовье, достойное верховного вождя. Его венчает символ кабана.", null, null) },
@@ -56,7 +56,7 @@ namespace CalreNex
                 { "ancienthelm", ("Древний шлем", "Этот шлем из эпохи, предшествующей вашей. От него веет величием.", null, null) },
                 { "ancientchest", ("Древняя кираса", "Искусно выкована мастерами древности с использованием техник, ныне забытых. Лёгкая и прочная.", null, null) },
                 { "ancientlegs", ("Древние поножи", "В этих поножах ваш пинок будет настолько сокрушительным, что о нём будут слагать легенды (и мемы).", null, null) },
-                { "ss_lightwraithhelm", ("Капюшон теней", "Тяжёлый капюшон из чёрной материи.", " Призрак", "Вы движетесь подобно мерцающей тени при свете свечи. Не дайте себя развеять!") },
+                { "ss_lightwraithhelm", ("Капюшон теней", "Тяжёлый капюшон из чёрной материи.", " Призрак", "Вы движетесь, подобно мерцающей тени при свете свечи. Не дайте себя развеять!") },
                 { "ss_lightwraith", ("Лоскуты теней", "Истлевшие ленты, которые, кажется, живут собственной жизнью.", " Призрак", "Вы движетесь, подобно мерцающей тени при свете свечи. Не дайте себя развеять!") },
                 { "ss_lightwraith_legs", ("Юбка теней", "Эфирная чёрная юбка, чтобы править всеми.", " Призрак", "Вы движетесь, подобно мерцающей тени при свете свечи. Не дайте себя развеять!") },
                 { "ss_cape_lightwraith", ("Шаль теней", "Тяжёлый чёрный плащ, что струится сквозь пальцы, обдавая их холодом, пока вы тщетно пытаетесь его схватить.", " Призрак", "Вы движетесь, подобно мерцающей тени при свете свечи. Не дайте себя развеять!") },
@@ -202,10 +202,7 @@ namespace CalreNex
                     // entry has a set name. Entries with null set fields keep the game's own set
                     // text. setDesc is written only together with setName. If several pieces of a
                     // set reference one status effect object, the piece that comes last in m_items
-                    // decides the text. For example, neckhelm's tooltip ends without the full stop
-                    // that neckchest and necklegs carry, and ss_lightwraithhelm's lacks the comma
-                    // the other three pieces have. Which wording ends up shown depends on item
-                    // order.
+                    // decides the text.
                     if (shared.m_setStatusEffect != null && !string.IsNullOrEmpty(translation.setName))
                     {
                         shared.m_setStatusEffect.m_name = translation.setName;

@@ -117,6 +117,20 @@ namespace CalreNex.Tests
             Assert.Null(Shared(unequipped).m_equipStatusEffect);
         }
 
+        [Theory]
+        [InlineData("neckhelm", "neckchest", "necklegs")]
+        [InlineData("ss_lightwraithhelm", "ss_lightwraith", "ss_lightwraith_legs", "ss_cape_lightwraith")]
+        public void SetPiecesSharingOneEffect_LeaveOneTooltipWhicheverComesLast(params string[] pieces)
+        {
+            var tooltips = pieces.Select(last =>
+            {
+                StatusEffect set = Effect();
+                CopyIntoInstance(pieces.Where(piece => piece != last).Append(last).Select(piece => Item(piece, set, null)).ToArray());
+                return set.m_tooltip;
+            });
+            Assert.Single(tooltips.Distinct());
+        }
+
         [Fact]
         public void Sven_WritesItsSetTextsAndClearsItsEquipEffect()
         {

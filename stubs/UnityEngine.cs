@@ -20,7 +20,6 @@ namespace UnityEngine
         public MonoBehaviour AddComponent(Type componentType)
         {
             var component = (MonoBehaviour)Activator.CreateInstance(componentType);
-            component.name = name;
             components.Add(component);
             return component;
         }

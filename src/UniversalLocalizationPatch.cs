@@ -192,11 +192,10 @@ namespace CalreNex
                     // into the shared data. Any item instance that points at the same SharedData
                     // shows the new text.
                     ItemDrop.ItemData.SharedData shared = itemDrop.m_itemData.m_shared;
-                    // Name and description are assigned unconditionally. A null in the table is
-                    // stored as null, as for the ss_dragonlord pieces' descriptions and
-                    // ss_cape_bear's.
+                    // The name is assigned unconditionally. A null description in the table, as
+                    // for the ss_dragonlord pieces and ss_cape_bear, keeps the game's own text.
                     shared.m_name = translation.name;
-                    shared.m_description = translation.desc;
+                    if (translation.desc != null) shared.m_description = translation.desc;
 
                     // Set texts change only when the item has a set status effect and its table
                     // entry has a set name. Entries with null set fields keep the game's own set

@@ -83,7 +83,8 @@ namespace CalreNex.Tests
             GameObject unlisted = Item("unknownthing", Effect(), Effect());
             GameObject withoutSetName = Item("chiefchest", Effect(), null);
             GameObject withoutSetEffect = Item("trolllegs", null, null);
-            CopyIntoInstance(clone, null, new GameObject { name = "trollhelm" }, unlisted, withoutSetName, withoutSetEffect);
+            GameObject withoutDesc = Item("ss_cape_bear", null, null);
+            CopyIntoInstance(clone, null, new GameObject { name = "trollhelm" }, unlisted, withoutSetName, withoutSetEffect, withoutDesc);
 
             var shared = Shared(clone);
             Assert.Equal(("Доспех охотника на троллей", " Охотник на троллей", "Чем больше шкаф - тем громче падает...", "plain"),
@@ -92,6 +93,7 @@ namespace CalreNex.Tests
             Assert.Equal(("plain", "plain", "plain"), (Shared(unlisted).m_name, Shared(unlisted).m_setStatusEffect.m_name, Shared(unlisted).m_equipStatusEffect.m_name));
             Assert.Equal(("Нагрудник вождя", "plain"), (Shared(withoutSetName).m_name, Shared(withoutSetName).m_setStatusEffect.m_tooltip));
             Assert.Equal("Поножи охотника на троллей", Shared(withoutSetEffect).m_name);
+            Assert.Equal(("Плащ из шкуры медведя", "plain"), (Shared(withoutDesc).m_name, Shared(withoutDesc).m_description));
         }
 
         [Fact]
